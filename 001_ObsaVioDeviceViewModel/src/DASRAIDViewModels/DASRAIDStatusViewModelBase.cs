@@ -1,0 +1,31 @@
+namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
+{
+    using DevicePlugin;
+    using MVVM;
+    using WDUtilities;
+
+    ///============================================================================
+    /// <summary>
+    /// DASRAIDStatusViewModelBase class definition
+    /// Provides View Model support for providing shared functions among raid status view model.
+    /// </summary>
+    ///============================================================================
+    public class DASRAIDStatusViewModelBase : ObservableObject
+    {
+        #region Constructor
+
+        public DASRAIDStatusViewModelBase(IDASViewModel model, IRAIDViewModel viewmodel)
+        {
+            ViewModel = viewmodel;
+            DeviceViewModel = model;
+        }
+
+        #endregion
+        #region Protected member variables and properties
+
+        protected readonly IRAIDViewModel ViewModel;
+        protected readonly IDASViewModel DeviceViewModel;
+
+        #endregion
+    }
+}
