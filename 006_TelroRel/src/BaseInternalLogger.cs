@@ -160,6 +160,7 @@ namespace TelroRel
         public static void DoLogToOutputWindow(String message, Exception exception = null)
         {
             message += GetExceptionInfo(exception);
+            Trace.WriteLine(message);
         }
 
         public static void DoLogToOutputWindow(Severity severity, String location, String message, Exception exception = null)
@@ -169,7 +170,7 @@ namespace TelroRel
                 severity.ToString(),
                 string.IsNullOrEmpty( location ) ? string.Empty : location,
                 message.Replace( "\0", string.Empty ) );
-            DoLogToOutputWindow(GetExceptionInfo(exception));
+            DoLogToOutputWindow(log, exception);
         }
 
         internal const ulong DefaultLogFileMaxSize = (ulong)16; // 16 MB

@@ -104,6 +104,7 @@ namespace TelroRel
             // Setup entries / timer            
             _numberOfLogEntries = 0;
             _saveTimer.Enabled = true;
+            AppDomain.CurrentDomain.ProcessExit += OnApplicationExit;
         }
 
         public String LogFilePath
@@ -237,6 +238,8 @@ namespace TelroRel
             {
                 return;
             }
+
+            BaseInternalLogger.DoLogToOutputWindow(severity, location, message, ex);
         }
 
         private XmlElement AddElementNodes(XmlElement element, Severity severity, string location, String message, String value)

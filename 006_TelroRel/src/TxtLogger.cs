@@ -19,6 +19,7 @@ namespace TelroRel
             _currentEntryCount = 0;
             _lastEntryCount = 0;
             _saveTimer.Enabled = true;
+            AppDomain.CurrentDomain.ProcessExit += OnApplicationExit;
         }
 
         public String LogFilePath
