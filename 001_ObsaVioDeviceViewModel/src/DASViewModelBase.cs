@@ -111,7 +111,7 @@ namespace ObsaVio.DeviceViewModel
 
         protected virtual void AddDriveRegistrationCapability()
 		{
-            DeviceCapabilities.Add(new DASAboutViewModel(this));
+            DeviceCapabilities.Add(new DASRegistrationViewModel(this));
         }
 
         protected virtual void AddDriveLockedOutCapability()
@@ -392,7 +392,7 @@ namespace ObsaVio.DeviceViewModel
         {
             get
             {
-                return Capabilities.Where(x => (x.Kind & CapabilityKind.Security) == CapabilityKind.Security);
+                return Capabilities.Where(x => (x.Kind & DeviceCapabilityKind.Security) == DeviceCapabilityKind.Security);
             }
         }
 
@@ -403,7 +403,7 @@ namespace ObsaVio.DeviceViewModel
         {
             get
             {
-                return Capabilities.Where(x => (x.Kind & CapabilityKind.Utility) == CapabilityKind.Utility);
+                return Capabilities.Where(x => (x.Kind & DeviceCapabilityKind.Utility) == DeviceCapabilityKind.Utility);
             }
         }
 

@@ -481,6 +481,20 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
         #endregion
 
         #region Helper Functions
+        /// <summary>
+        /// Slot states in which a drive can be configured into an array.
+        /// </summary>
+        protected static readonly SlotStatusCodes[] ConfigurableSlotStatusCodes =
+        {
+            SlotStatusCodes.SLOT_HEALTHY,
+            SlotStatusCodes.SLOT_GOOD_DISK,
+            SlotStatusCodes.SLOT_BLANK,
+            SlotStatusCodes.SLOT_SPARE,
+            SlotStatusCodes.SLOT_NOT_PARTICIPATING,
+            SlotStatusCodes.SLOT_ID_MISMATCH,
+            SlotStatusCodes.SLOT_SOFT_REJECTED
+        };
+
         public bool IsEnabledRAID
         {
             get

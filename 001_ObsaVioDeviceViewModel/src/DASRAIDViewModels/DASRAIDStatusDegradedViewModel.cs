@@ -44,9 +44,9 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
         public bool CanRebuild {
             get
             {
-                return ((DeviceViewModel.InterlakenDeviceModel.Slot1Status == SlotStatusCodes.Missing) 
+                return ((DeviceViewModel.InterlakenDeviceModel.Slot1Status == SlotStatusCodes.SLOT_MISSING) 
                             && (RebuildSlotStatusCodes.Any(x => x.Equals(DeviceViewModel.InterlakenDeviceModel.Slot2Status))))
-                            || ((DeviceViewModel.InterlakenDeviceModel.Slot2Status == SlotStatusCodes.Missing) 
+                            || ((DeviceViewModel.InterlakenDeviceModel.Slot2Status == SlotStatusCodes.SLOT_MISSING) 
                             && (RebuildSlotStatusCodes.Any(x => x.Equals(DeviceViewModel.InterlakenDeviceModel.Slot1Status))));
             }
         }

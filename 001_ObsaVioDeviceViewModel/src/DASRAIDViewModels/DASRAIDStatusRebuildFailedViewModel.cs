@@ -45,9 +45,9 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
         {
             get
             {
-                return ((DeviceViewModel.InterlakenDeviceModel.Slot1Status == SlotStatusCodes.Missing)
+                return ((DeviceViewModel.InterlakenDeviceModel.Slot1Status == SlotStatusCodes.SLOT_MISSING)
                             && (RebuildSlotStatusCodes.Any(x => x.Equals(DeviceViewModel.InterlakenDeviceModel.Slot2Status))))
-                            || ((DeviceViewModel.InterlakenDeviceModel.Slot2Status == SlotStatusCodes.Missing)
+                            || ((DeviceViewModel.InterlakenDeviceModel.Slot2Status == SlotStatusCodes.SLOT_MISSING)
                             && (RebuildSlotStatusCodes.Any(x => x.Equals(DeviceViewModel.InterlakenDeviceModel.Slot1Status))));
             }
         }

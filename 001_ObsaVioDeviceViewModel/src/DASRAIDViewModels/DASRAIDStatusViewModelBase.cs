@@ -26,6 +26,15 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
         protected readonly IRAIDViewModel ViewModel;
         protected readonly IDASViewModel DeviceViewModel;
 
+        /// <summary>
+        /// Slot states from which the other, missing slot can be rebuilt.
+        /// </summary>
+        protected static readonly SlotStatusCodes[] RebuildSlotStatusCodes =
+        {
+            SlotStatusCodes.SLOT_HEALTHY,
+            SlotStatusCodes.SLOT_GOOD_DISK
+        };
+
         #endregion
     }
 }

@@ -1,0 +1,14 @@
+namespace ObsaVio.DevicePlugin
+{
+    public enum ArrayStatusCodes
+    {
+        ARRAY_STATUS_HEALTHY,
+        ARRAY_STATUS_DEGRADED,
+        ARRAY_STATUS_REBUILDING,
+        ARRAY_STATUS_REBUILD_FAILED,
+        ARRAY_STATUS_DATA_LOSS_DETECTED,
+        ARRAY_STATUS_NOT_CONFIGURED,
+        ARRAY_STATUS_DATA_NOT_ACCESSIBLE,
+        ARRAY_STATUS_MIXED
+    }
+}
