@@ -128,7 +128,8 @@ namespace TelroRel
                 LogFilePath = Path.Combine( logFileDirectory, LogFileName );
             }
 
-            LogFileMaxSize = Convert.ToUInt64(_settings["LogFileMaxSize"]);
+            ulong logFileMaxSize;
+            LogFileMaxSize = ulong.TryParse(_settings["LogFileMaxSize"], out logFileMaxSize) ? logFileMaxSize : DefaultLogFileMaxSize;
         }
 
         protected virtual string FormatDetails(Severity severity, string message, string location = "", Exception ex = null)

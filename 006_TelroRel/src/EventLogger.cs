@@ -72,12 +72,12 @@ namespace TelroRel
 
         public override void LogWarning(string message, string location = "", Exception exception = null)
         {
-            EntryLogWriteEntry( EventLogSource, message, EventLogEntryType.Warning, 0 );
+            EntryLogWriteEntry( EventLogSource, FormatDetails( Severity.WARNING, message, location, exception ), EventLogEntryType.Warning, 0 );
         }
 
         public override void LogError(string message, string location = "", Exception exception = null)
         {
-            EntryLogWriteEntry( EventLogSource, message, EventLogEntryType.Error, 0 );
+            EntryLogWriteEntry( EventLogSource, FormatDetails( Severity.ERROR, message, location, exception ), EventLogEntryType.Error, 0 );
         }
 
         public override void FlushLog()

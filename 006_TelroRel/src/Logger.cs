@@ -63,7 +63,8 @@ namespace TelroRel
                 logTypeVar = logTypeVar.ToUpper();
             }
 
-            LogType = (LogType)Enum.Parse( typeof( LogType ), logTypeVar );
+            LogType logType;
+            LogType = Enum.TryParse( logTypeVar, out logType ) ? logType : LogType.NULL;
             GetSettings();
 		}
 
@@ -97,7 +98,8 @@ namespace TelroRel
                 LogFilePath = Path.Combine( logFileDirectory, LogFileName );
             }
 
-            LogFileMaxSize = Convert.ToUInt64( Settings["LogFileMaxSize"] );
+            ulong logFileMaxSize;
+            LogFileMaxSize = ulong.TryParse( Settings["LogFileMaxSize"], out logFileMaxSize ) ? logFileMaxSize : BaseInternalLogger.DefaultLogFileMaxSize;
         }
 
 
@@ -110,7 +112,7 @@ namespace TelroRel
         {
             try
             {
-                if (stackFrameLevel > 0 && location.Count() == 0)
+                if (stackFrameLevel > 0 && string.IsNullOrEmpty( location ))
                 {
                     location = GetLocation(stackFrameLevel);
                 }
@@ -126,7 +128,7 @@ namespace TelroRel
         {
             try
             {
-                if (stackFrameLevel > 0 && location.Count() == 0)
+                if (stackFrameLevel > 0 && string.IsNullOrEmpty( location ))
                 {
                     location = GetLocation(stackFrameLevel);
                 }
@@ -147,7 +149,7 @@ namespace TelroRel
         {
             try
             {
-                if (stackFrameLevel > 0 && location.Count() == 0)
+                if (stackFrameLevel > 0 && string.IsNullOrEmpty( location ))
                 {
                     location = GetLocation(stackFrameLevel);
                 }
@@ -211,33 +213,39 @@ namespace TelroRel
 
                 string key = InternalLoggerKey;
 
-                // Return key if in the collection
-                if (_internalLoggers.Keys.Contains( key ))
+                lock (_internalLoggers)
                 {
+                    // Return key if in the collection
+                    if (_internalLoggers.Keys.Contains( key ))
+                    {
+                        return _internalLoggers[key];
+                    }
+                    
+                    // Not in collection create new
+                    IInternalLogger il = null;
+                    switch (LogType)
+                    {
+                        case LogType.EVENT:
+                            il = new EventLogger(Settings);
+                            break;
+                        case LogType.TXT:
+                            il = new TxtFileLogger(Settings);
+                            break;
+                        case LogType.XML:
+                            il = new XmlFileLogger(Settings);
+                            break;
+                    }
+                    _internalLoggers.Add( key, il );
                     return _internalLoggers[key];
                 }
-                
-                // Not in collection create new
-                IInternalLogger il = null;
-                switch (LogType)
-                {
-                    case LogType.EVENT:
-                        il = new EventLogger(Settings);
-                        break;
-                    case LogType.TXT:
-                        il = new TxtFileLogger(Settings);
-                        break;
-                    case LogType.XML:
-                        il = new XmlFileLogger(Settings);
-                        break;
-                }
-                _internalLoggers.Add( key, il );
-                return _internalLoggers[key];
             } 
 
             set
             {
-                _internalLoggers.Add( InternalLoggerKey, value );
+                lock (_internalLoggers)
+                {
+                    _internalLoggers.Add( InternalLoggerKey, value );
+                }
         }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Security;
 using System.Xml;
 
 namespace TelroRel
@@ -50,8 +51,8 @@ namespace TelroRel
             return string.Format( "<LogEntry Time=\"{0}\" Severity=\"{1}\"{2}{3}",
                 DateTime.Now.ToString(),
                 severity.ToString(),
-                string.IsNullOrEmpty( message ) ? string.Empty : " Message=\"" + message.Replace( "\0", string.Empty ) + "\"",
-                string.IsNullOrEmpty( location ) ? string.Empty : " Location=\"" + location + "\""
+                string.IsNullOrEmpty( message ) ? string.Empty : " Message=\"" + SecurityElement.Escape( message.Replace( "\0", string.Empty ) ) + "\"",
+                string.IsNullOrEmpty( location ) ? string.Empty : " Location=\"" + SecurityElement.Escape( location ) + "\""
                 ) + GetExceptionInfo(ex) + " />";
 
         }
@@ -170,7 +171,7 @@ namespace TelroRel
                     {
                         XmlDocument fragment = new XmlDocument();
                         fragment.LoadXml(message);
-                        XmlElement element = fragment.DocumentElement;
+                        XmlElement element = (XmlElement)_logFile.ImportNode(fragment.DocumentElement, true);
 
                         if (ex != null)
                         {

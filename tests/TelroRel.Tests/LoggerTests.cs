@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Xml;
 using TelroRel;
 using Xunit;
@@ -69,6 +70,36 @@ namespace TelroRel.Tests
         }
 
         [Fact]
+        public void LoggersOfOneFileLoggingAtOnceLoseNoEntry()
+        {
+            const int threads = 8;
+            for (int round = 0; round < 10; round++)
+            {
+                string folder = NewFolder();
+                var barrier = new Barrier(threads);
+                Thread[] started = Enumerable.Range(0, threads).Select(i =>
+                {
+                    var logger = new Logger(LogType.TXT, "Acme", "Tool", "race.txt", folder);
+                    var thread = new Thread(() =>
+                    {
+                        barrier.SignalAndWait();
+                        logger.Log("entry " + i, "Worker");
+                    });
+                    thread.Start();
+                    return thread;
+                }).ToArray();
+                foreach (Thread thread in started)
+                {
+                    thread.Join();
+                }
+                new Logger(LogType.TXT, "Acme", "Tool", "race.txt", folder).FlushLog();
+
+                string text = ReadShared(Path.Combine(folder, "race.txt"));
+                Assert.All(Enumerable.Range(0, threads), i => Assert.Contains("Message=entry " + i + " ", text));
+            }
+        }
+
+        [Fact]
         public void TxtLoggerVersionsPastMaxSizeAndPurgesOldVersions()
         {
             string folder = NewFolder();
@@ -122,6 +153,16 @@ namespace TelroRel.Tests
             Assert.NotEqual(string.Empty, second.GetAttribute("Source"));
             string[] inner = second.SelectNodes("InnerException").Cast<XmlElement>().Select(e => e.GetAttribute("Message")).ToArray();
             Assert.Equal(new[] { "first inner", "second inner" }, inner);
+
+            // The old logging path hands over an entry that the caller has formatted.
+            var oldPath = new XmlLogger { LogFilePath = Path.Combine(folder, "old.xml") };
+            oldPath.Log("<LogEntry Severity=\"ERROR\" Message=\"formatted\" />", false, Thrown("cause"));
+            oldPath.FlushLog();
+
+            document.Load(Path.Combine(folder, "old.xml"));
+            var formatted = (XmlElement)document.SelectSingleNode("/Logger/LogEntry");
+            Assert.Equal("formatted", formatted.GetAttribute("Message"));
+            Assert.Contains(nameof(Thrown), formatted.InnerText);
         }
 
         [Fact]
@@ -133,7 +174,7 @@ namespace TelroRel.Tests
             var logger = new Logger(LogType.EVENT, "Acme", source);
 
             logger.Log("service started", "Main");
-            logger.LogError("service failed", "Main");
+            logger.LogError("service failed", "Main", Thrown("no disk"));
 
             using (var eventLog = new EventLog("Application"))
             {
@@ -142,7 +183,8 @@ namespace TelroRel.Tests
                 Assert.Equal(EventLogEntryType.Information, entries[0].EntryType);
                 Assert.Contains("Severity=INFORMATION Message=service started Location=Main", entries[0].Message);
                 Assert.Equal(EventLogEntryType.Error, entries[1].EntryType);
-                Assert.Equal("service failed", entries[1].Message);
+                Assert.Contains("Severity=ERROR Message=service failed Location=Main", entries[1].Message);
+                Assert.Contains("Message\r\nno disk", entries[1].Message);
             }
         }
 
@@ -180,7 +222,7 @@ namespace TelroRel.Tests
             Assert.Equal("ObsaVio", defaults.ProductName);
             Assert.Equal("ObsaVio.log", defaults.LogFileName);
             Assert.Equal(Path.Combine(common, "ObsaVio", "Logs", "ObsaVio", "ObsaVio.log"), defaults.LogFilePath);
-            Assert.Equal(0UL, defaults.LogFileMaxSize);
+            Assert.Equal(16UL, defaults.LogFileMaxSize);
 
             var given = new Logger(new NameValueCollection
             {
@@ -191,6 +233,18 @@ namespace TelroRel.Tests
             Assert.Equal("Tool", given.ProductName);
             Assert.Equal(Path.Combine(common, "Acme", "Logs", "Tool", "Tool.log"), given.LogFilePath);
             Assert.Equal(5UL, given.LogFileMaxSize);
+
+            // A missing or unreadable size keeps the default of 16 MB.
+            string folder = NewFolder();
+            var missing = new Logger(new NameValueCollection { { "LogType", "TXT" }, { "LogFilePath", Path.Combine(folder, "missing.txt") } });
+            var unreadable = new Logger(new NameValueCollection
+            {
+                { "LogType", "TXT" }, { "LogFilePath", Path.Combine(folder, "unreadable.txt") }, { "LogFileMaxSize", "large" }
+            });
+
+            Assert.Equal(16UL, missing.InternalLogger.LogFileMaxSize);
+            Assert.Equal(16UL, unreadable.LogFileMaxSize);
+            Assert.Equal(16UL, unreadable.InternalLogger.LogFileMaxSize);
         }
 
         [Theory]
