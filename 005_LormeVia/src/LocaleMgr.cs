@@ -298,9 +298,9 @@ namespace LormeVia
                     switch (Instance.CultureFolder)
                     {
                         case "zh_CN.lproj":
-                            return new FontFamily("MingLiU");
-                        case "zh_TW.lproj":
                             return new FontFamily("SimSun");
+                        case "zh_TW.lproj":
+                            return new FontFamily("MingLiU");
                         case "ja_JP.lproj":
                             return new FontFamily("MS UI Gothic");
                         case "ko_KR.lproj":
@@ -500,7 +500,8 @@ namespace LormeVia
 
             try
             {
-                switch (result.Substring(0, 3).ToLower())
+                result = result.Replace('_', '-');
+                switch ((result + "-").PadRight(3).Substring(0, 3).ToLower())
                 {
                     case "de-":
                         result = "de-DE";
@@ -832,7 +833,11 @@ namespace LormeVia
         private static void CreateLocalInstance(string xmlSource = null, bool isFilePath = true, string appName = null)
         {
             if (_instance != null)
+            {
+                // the singleton exists already: add the given content to it
+                _instance.AddLocalizationContent(xmlSource, isFilePath, appName);
                 return;
+            }
 
             if (string.IsNullOrEmpty(appName))
             {
