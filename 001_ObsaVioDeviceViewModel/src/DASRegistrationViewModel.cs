@@ -237,7 +237,7 @@ namespace ObsaVio.DeviceViewModel
                     switch (response)
                     {
                         case "success":
-                            this.InformationText = "THANKS_FOR_REGISTERING_inf";
+                            this.InformationText = LormeVia.LocaleMgr.Instance.LookupString("THANKS_FOR_REGISTERING_inf", "Default");
                             this.CanRegister = false;
 
                             // try to set registered flag in local registry      
@@ -252,12 +252,12 @@ namespace ObsaVio.DeviceViewModel
                             break;
 
                         case "registered":
-                            this.InformationText = "ALREADY_REGISTERED_inf";
+                            this.InformationText = LormeVia.LocaleMgr.Instance.LookupString("ALREADY_REGISTERED_inf", "Default");
                             this.CanRegister = false;
                             break;
 
                         default:
-                            this.InformationText = "REGISTRATION_FAILED_inf";
+                            this.InformationText = LormeVia.LocaleMgr.Instance.LookupString("REGISTRATION_FAILED_inf", "Default");
                             break;
                     }
 

@@ -80,6 +80,7 @@ namespace ObsaVio.DeviceViewModel
             set 
             { 
 				_setPassword = value;
+				NotifyPropertyChanged(() => IUnderstand);
 				NotifyPropertyChanged(() => IsInvalidPassword);
 				NotifyPropertyChanged(() => DisablePasswordLengthNote);
 				SetPasswordCommand.RaiseCanExecuteChanged();
@@ -88,7 +89,7 @@ namespace ObsaVio.DeviceViewModel
 
         public bool CanSetPassword
         {
-			get { return !string.IsNullOrEmpty(Password) && !string.IsNullOrEmpty(PasswordVerify) && !IsInvalidPassword; }
+			get { return !string.IsNullOrEmpty(Password) && !string.IsNullOrEmpty(PasswordVerify) && !IsInvalidPassword && IUnderstand; }
         }
 
         public bool IsInvalidPassword

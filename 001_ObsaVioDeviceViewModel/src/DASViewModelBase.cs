@@ -635,9 +635,10 @@ namespace ObsaVio.DeviceViewModel
                 || SelectedCapability is DASSetSecurityViewModel
                 || SelectedCapability is DASChangeSecurityViewModel)
             {
-                SelectedCapability = Capabilities.FirstOrDefault(x => x.IsEnabled);
 				SelectedUtilityCapability = UtilityCapabilities.FirstOrDefault(x => x.IsEnabled);
                 SelectedSecurityCapability = SecurityCapabilities.FirstOrDefault(x => x.IsEnabled);
+                //Both setters above also set SelectedCapability: the first enabled capability is set last
+                SelectedCapability = Capabilities.FirstOrDefault(x => x.IsEnabled);
             }
         }
 
@@ -661,7 +662,7 @@ namespace ObsaVio.DeviceViewModel
                         if (result == MAC_ERROR_FILEBUSY)
                         {
                             e.Result = result;
-                            break; //Prevent unneccessarily passing over the rest of the volumes!
+                            return; //Prevent unneccessarily passing over the rest of the volumes, and ejecting a drive in use!
                         }
                     }
                 }

@@ -162,6 +162,11 @@ namespace DeviceViewModel.Tests
 
             Assert.False(setSecurity.IsInvalidPassword);
             Assert.Null(((IDataErrorInfo)setSecurity)["Password"]);
+            // Matching passwords alone do not set security: the user must acknowledge it first.
+            Assert.False(setSecurity.SetPasswordCommand.CanExecute(null));
+
+            setSecurity.IUnderstand = true;
+
             Assert.True(setSecurity.SetPasswordCommand.CanExecute(null));
         }
 

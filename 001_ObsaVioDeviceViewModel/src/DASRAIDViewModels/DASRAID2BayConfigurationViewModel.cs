@@ -401,11 +401,12 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
                                AnalitycsLogger.Instance.LogRAIDEvent(AnalyticsData.Data.Start, Model.ProductID, Model.FirmwareVersion,
                                    string.Format("{{ \"ArrayMode\":\"{0}\", \"Formats\":[{1}]}}",
                                    ArrayMode.ToString(),
-                                   string.Join(",", from x in allPartitionFormat select "\"" + x + "\"").ToString()));
+                                   string.Join(",", from x in allPartitionFormat ?? new string[0] select "\"" + x + "\"").ToString()));
 
                                #region Start Command
                                StartTime();
-                               if (!Model.InterlakenDeviceModel.CreateRAID(ArrayMode, deletedDriveNumber, allPartitionFormat, allVolumeLabels))
+                               //Neither drive shown (allPartitionFormat stays null): nothing to configure, so it fails
+                               if (allPartitionFormat == null || !Model.InterlakenDeviceModel.CreateRAID(ArrayMode, deletedDriveNumber, allPartitionFormat, allVolumeLabels))
                                {
                                    Model.AppDataModel.EnableUI();
                                    // show message the command failed
@@ -419,6 +420,7 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
                                    Model.ApolloDeviceModel.IsRAIDConfiguring = true;
                                    IsRAIDConfiguring = true;
 
+                                   using (RAIDConfigurationTimer) { }
                                    RAIDConfigurationTimer = new System.Timers.Timer(1000);
 
                                    RAIDConfigurationTimer.Enabled = true;

@@ -182,6 +182,7 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
             this.IsRAIDConfiguring = true;
             this.NotifyPropertyChanged(() => IsRAIDConfiguring);
 
+            using (this.RAIDConfigurationTimer) { }
             this.RAIDConfigurationTimer = new System.Timers.Timer(1000);
             this.RAIDConfigurationTimer.Enabled = true;
             this.RAIDConfigurationTimer.AutoReset = true;
