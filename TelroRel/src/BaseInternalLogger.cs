@@ -174,7 +174,7 @@ namespace TelroRel
             DoLogToOutputWindow(log, exception);
         }
 
-        internal const ulong DefaultLogFileMaxSize = (ulong)16; // 16 MB
+        internal const ulong DefaultLogFileMaxSize = 16; // 16 MB
         protected NameValueCollection _settings = null;
 
         // Implementation specific methods

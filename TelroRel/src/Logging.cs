@@ -91,8 +91,6 @@ namespace TelroRel
     {
         public XmlLogger()
         {
-            _logFilePath = LogFilePath;
-
             // Create a new xml Log File
             _logFile = new XmlDocument();
             _rootNode = _logFile.CreateElement("Logger");
@@ -243,38 +241,36 @@ namespace TelroRel
             BaseInternalLogger.DoLogToOutputWindow(severity, location, message, ex);
         }
 
-        private XmlElement AddElementNodes(XmlElement element, Severity severity, string location, String message, String value)
+        private XmlElement AddElementNodes(XmlElement element, Severity severity, string location, String message, String source)
         {
-            XmlElement logEntryElement = element;
-
             try
             {
                 XmlAttribute nameAttr = _logFile.CreateAttribute("Time");
                 nameAttr.Value = DateTime.Now.ToString();
-                logEntryElement.Attributes.Append(nameAttr);
+                element.Attributes.Append(nameAttr);
 
                 nameAttr = _logFile.CreateAttribute("Severity");
                 nameAttr.Value = severity.ToString();
-                logEntryElement.Attributes.Append(nameAttr);
+                element.Attributes.Append(nameAttr);
 
                 nameAttr = _logFile.CreateAttribute("Location");
                 nameAttr.Value = location;
-                logEntryElement.Attributes.Append(nameAttr);
+                element.Attributes.Append(nameAttr);
 
                 nameAttr = _logFile.CreateAttribute("Message");
                 nameAttr.Value = message;
-                logEntryElement.Attributes.Append(nameAttr);
+                element.Attributes.Append(nameAttr);
 
                 nameAttr = _logFile.CreateAttribute("Source");
-                nameAttr.Value = value;
-                logEntryElement.Attributes.Append(nameAttr);
+                nameAttr.Value = source;
+                element.Attributes.Append(nameAttr);
             }
             catch (Exception ex)
             {
                 Trace.WriteLine(ex.ToString());
             }
 
-            return logEntryElement;
+            return element;
         }
 
         private XmlElement AddExceptionInfo(XmlElement element, Exception e)
@@ -284,18 +280,17 @@ namespace TelroRel
                 return element;
             }
 
-            XmlElement exceptionElement = element;
-            exceptionElement.InnerText = e.StackTrace;
+            element.InnerText = e.StackTrace;
 
             if (e.InnerException != null)
             {
                 for (Exception subException = e.InnerException; subException != null; subException = subException.InnerException)
                 {
-                    AddExceptionDetails(exceptionElement, subException);
+                    AddExceptionDetails(element, subException);
                 }
             }
 
-            return exceptionElement;
+            return element;
         }
 
         private void AddExceptionDetails(XmlElement parentElement, Exception e)

@@ -13,7 +13,6 @@ namespace TelroRel
     {
         public TxtLogger()
         {
-            _logFilePath = LogFilePath;
             _saveTimer = new System.Timers.Timer(1000);
             _saveTimer.Elapsed += OnSaveTimerElapsed;
             _currentEntryCount = 0;
@@ -319,7 +318,7 @@ namespace TelroRel
         private object _syncRoot = new object();
         private const int _logFilesToKeep = 3;
         private string _logFilePath = string.Empty;
-        private ulong _logFileMaxSize = 16;
+        private ulong _logFileMaxSize = BaseInternalLogger.DefaultLogFileMaxSize;
         private StreamWriter _logFile = null;
         private System.Timers.Timer _saveTimer = null;        
         private int _currentEntryCount = 0;
