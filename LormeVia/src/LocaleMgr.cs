@@ -359,7 +359,7 @@ namespace LormeVia
                     string executableDir = GetExecutableDirectory();
                     if (executableDir.StartsWith(_filePrefix))
                     {
-                        executableDir = executableDir.Substring(6);
+                        executableDir = executableDir.Substring(_filePrefix.Length);
                     }
                     testLocaleFile = Path.Combine(executableDir, "Locale", fileName);
                 }
