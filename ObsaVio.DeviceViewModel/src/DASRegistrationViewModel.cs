@@ -269,7 +269,7 @@ namespace ObsaVio.DeviceViewModel
                     {
                         this.Model.AppDataModel.ShowDialog(new ErrorViewModel(
                             this.Model.AppDataModel.ApplicationTitle,
-                            LormeVia.LocaleMgr.GetErrorMessage((Int32)Marshal.GetHRForException(ex))));
+                            LormeVia.LocaleMgr.GetErrorMessage(Marshal.GetHRForException(ex))));
                         return;
                     }
                 }

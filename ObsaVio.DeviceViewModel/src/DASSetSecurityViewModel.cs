@@ -185,19 +185,19 @@ namespace ObsaVio.DeviceViewModel
 
 						if(Model.ApolloDeviceModel is ObsaVio.DevicePlugin.IInterlakenDeviceModel)
 						{
-							bool SetupCDSlot1 = Model.InterlakenDeviceModel.IsCDROMValid((byte)0);
-							bool SetupCDSlot2 = Model.InterlakenDeviceModel.IsCDROMValid((byte)1);
+							bool SetupCDSlot1 = Model.InterlakenDeviceModel.IsCDROMValid(0);
+							bool SetupCDSlot2 = Model.InterlakenDeviceModel.IsCDROMValid(1);
 							if ((Model.InterlakenDeviceModel.HasPhysicalDriveInSlot1 && Model.InterlakenDeviceModel.HasPhysicalDriveInSlot2)
 								&& (SetupCDSlot1 && !SetupCDSlot2))
 							{
 								//HDDs in Slots 1 and 2, but CDROM only in Slot 1
-								Model.InterlakenDeviceModel.DuplicateCDROM((byte)0);
+								Model.InterlakenDeviceModel.DuplicateCDROM(0);
 							}
 							if ((Model.InterlakenDeviceModel.HasPhysicalDriveInSlot1 && Model.InterlakenDeviceModel.HasPhysicalDriveInSlot2)
 								&& (!SetupCDSlot1 && SetupCDSlot2))
 							{
 								//HDDs in Slots 1 and 2, but CDROM only in Slot 2
-								Model.InterlakenDeviceModel.DuplicateCDROM((byte)1);
+								Model.InterlakenDeviceModel.DuplicateCDROM(1);
 							}
 							if(!SetupCDSlot1 && !SetupCDSlot2)
 							{
@@ -218,10 +218,9 @@ namespace ObsaVio.DeviceViewModel
 						else
 						{
 							//Sled: If already injected, skip it
-                            if (Model.ApolloDeviceModel.IsTCGDrive && !Model.ApolloDeviceModel.IsCDROMValid((byte)255))
+                            if (Model.ApolloDeviceModel.IsTCGDrive && !Model.ApolloDeviceModel.IsCDROMValid(255))
 							{
-								String TempUnlockBinFile = Path.Combine(Path.GetTempPath(), Model.DeviceModel.DeviceUniqueID+".bin");
-								String LocalUnlockBinFile = TempUnlockBinFile;
+								String LocalUnlockBinFile = Path.Combine(Path.GetTempPath(), Model.DeviceModel.DeviceUniqueID+".bin");
 								if(!File.Exists(LocalUnlockBinFile))
 								{
 									//SetPassword on demand might come before injecting during Auto-lock

@@ -401,7 +401,7 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
                                AnalitycsLogger.Instance.LogRAIDEvent(AnalyticsData.Data.Start, Model.ProductID, Model.FirmwareVersion,
                                    string.Format("{{ \"ArrayMode\":\"{0}\", \"Formats\":[{1}]}}",
                                    ArrayMode.ToString(),
-                                   string.Join(",", from x in allPartitionFormat ?? new string[0] select "\"" + x + "\"").ToString()));
+                                   string.Join(",", from x in allPartitionFormat ?? new string[0] select "\"" + x + "\"")));
 
                                #region Start Command
                                StartTime();

@@ -152,7 +152,7 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
                 else
                 {
                     volumeNames = new string[] { Raid1Volume, null };
-                    primaryDisk = (byte)(1);
+                    primaryDisk = 1;
                 }
             }
             else if (ShowDrive2)
@@ -164,7 +164,7 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
                 else
                 {
                     volumeNames = new string[] { null, Raid2Volume };
-                    primaryDisk = (byte)(0);
+                    primaryDisk = 0;
                 }
             }
 
