@@ -13,7 +13,7 @@ namespace ObsaVio.DeviceViewModel
     {
         protected bool _setAutoUnlock = false;
         protected string _hint = string.Empty;
-        protected bool _setPassword = false;
+        protected bool _iUnderstand = false;
         protected string _password;
         protected string _passwordVerify;
 
@@ -76,10 +76,10 @@ namespace ObsaVio.DeviceViewModel
 
         public bool IUnderstand
         {
-            get { return _setPassword; }
+            get { return _iUnderstand; }
             set 
             { 
-				_setPassword = value;
+				_iUnderstand = value;
 				NotifyPropertyChanged(() => IUnderstand);
 				NotifyPropertyChanged(() => IsInvalidPassword);
 				NotifyPropertyChanged(() => DisablePasswordLengthNote);

@@ -297,7 +297,7 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
 
         #region Event Handlers
 
-        protected void EraseTimerElapsed(Object source, ElapsedEventArgs e)
+        protected void RAIDConfigurationTimerElapsed(Object source, ElapsedEventArgs e)
         {
             if (!Model.ApolloDeviceModel.IsRAIDConfiguring)
             {
@@ -425,7 +425,7 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
 
                                    RAIDConfigurationTimer.Enabled = true;
                                    RAIDConfigurationTimer.AutoReset = true;
-                                   RAIDConfigurationTimer.Elapsed += new ElapsedEventHandler(EraseTimerElapsed);
+                                   RAIDConfigurationTimer.Elapsed += new ElapsedEventHandler(RAIDConfigurationTimerElapsed);
                                }
                                #endregion 
 
@@ -447,10 +447,10 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
                                upgradeCode = (string.IsNullOrEmpty(upgradeCode)) ? @"{43252086-84ED-42B3-A1C0-6E66C9D1729E}" : upgradeCode;
                                string prodVersion = ComponentInfo.GetProductVersion4Digits(upgradeCode, assembly);
 
-                               string updateUtilswID = ConfigurationManager.AppSettings["UpdateSWID"];
-                               updateUtilswID = (string.IsNullOrEmpty(updateUtilswID)) ? @"wddriveutilityPC" : updateUtilswID;
+                               string updateSoftwareID = ConfigurationManager.AppSettings["UpdateSWID"];
+                               updateSoftwareID = (string.IsNullOrEmpty(updateSoftwareID)) ? @"wddriveutilityPC" : updateSoftwareID;
 
-                               SoftwareUpdate.SoftwareID = updateUtilswID;
+                               SoftwareUpdate.SoftwareID = updateSoftwareID;
                                SoftwareUpdate.ProductVersion = prodVersion;
                                SoftwareUpdate.OSVersion = System.Environment.OSVersion.VersionString;
                                SoftwareUpdate.CheckForUpdate();

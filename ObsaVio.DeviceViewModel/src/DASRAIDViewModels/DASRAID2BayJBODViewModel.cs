@@ -85,7 +85,7 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
         #region TIMER
         protected System.Timers.Timer RAIDConfigurationTimer = null;
 
-        protected void EraseTimerElapsed(Object source, System.Timers.ElapsedEventArgs e)
+        protected void RAIDConfigurationTimerElapsed(Object source, System.Timers.ElapsedEventArgs e)
         {
             if (false == Model.ApolloDeviceModel.IsRAIDConfiguring)
             {
@@ -186,7 +186,7 @@ namespace ObsaVio.DeviceViewModel.DASRAIDViewModels
             this.RAIDConfigurationTimer = new System.Timers.Timer(1000);
             this.RAIDConfigurationTimer.Enabled = true;
             this.RAIDConfigurationTimer.AutoReset = true;
-            this.RAIDConfigurationTimer.Elapsed += new System.Timers.ElapsedEventHandler(EraseTimerElapsed);
+            this.RAIDConfigurationTimer.Elapsed += new System.Timers.ElapsedEventHandler(RAIDConfigurationTimerElapsed);
         }
 
         public bool IsEnabled
